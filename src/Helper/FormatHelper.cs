@@ -10,7 +10,7 @@ namespace FileDownloader.Helper
         /// Uses binary units. KB is whole and truncated, so 1536 gives "1 KB". MB and GB use two
         /// decimals, so 1572864 gives "1.50 MB".
         /// </summary>
-        public static string BytesToReadableValue(long value)
+        public static string BytesToReadableValue(this long value)
         {
             if (value < 1024)
                 return value + " B";
@@ -29,22 +29,22 @@ namespace FileDownloader.Helper
         /// 3600 falls through to "60m ". Only the leading unit is shown, for example 5400 gives
         /// "01h 30m".
         /// </summary>
-        public static string TimeToReadableValue(long value)
+        public static string TimeToReadableValue(this long value)
         {
             TimeSpan dt = TimeSpan.FromSeconds(value);
             if (dt.TotalDays > 1)
                 return string.Format("{0}d {1:D2}h", dt.Days, dt.Hours);
 
             if (dt.TotalHours > 1)
-                return string.Format("{0:D2}h {1:D2}m", dt.Hours, dt.Minutes);
+                return string.Format("{0:D2}h {1:D2}m", (int)dt.TotalHours, dt.Minutes);
 
             // The minute and second forms keep a trailing space. 90 gives "1m " and drops the
             // seconds.
             if (dt.TotalMinutes > 1)
-                return string.Format("{0}m ", dt.Minutes);
+                return string.Format("{0}m ", (int)dt.TotalMinutes);
 
             if (dt.TotalSeconds > 1)
-                return string.Format("{0}s ", dt.Seconds);
+                return string.Format("{0}s ", (int)dt.TotalSeconds);
 
             // One second or less returns the bare number with no unit, for example "1" or "0".
             return value.ToString();

@@ -530,11 +530,11 @@ namespace System.Resources
                         using (var isoStream = new IsolatedStorageFileStream(fileName, FileMode.Create, FileAccess.Write, machineStore))
                         {
                             // Reads a private field of IsolatedStorageFileStream through
-                            // reflection only for logging; if the field is missing, GetField
-                            // returns null and the store fails in the catch below.
+                            // reflection only for logging; where the runtime has no such field
+                            // (Mono), the name logged is empty and the store goes on.
                             var realIsoStreamName = typeof(IsolatedStorageFileStream)
                                 .GetField("m_FullPath", BindingFlags.Instance | BindingFlags.NonPublic)
-                                .GetValue(isoStream).ToString();
+                                ?.GetValue(isoStream)?.ToString();
                             Logger.Info(LG + "Store File Name to create: {0}", realIsoStreamName);
 
 
@@ -585,7 +585,7 @@ namespace System.Resources
                             {
                                 var realIsoStreamName = typeof(IsolatedStorageFileStream)
                                     .GetField("m_FullPath", BindingFlags.Instance | BindingFlags.NonPublic)
-                                    .GetValue(isoStream).ToString();
+                                    ?.GetValue(isoStream)?.ToString();
                                 Logger.Info(LG + "Store File Name to read: {0}", realIsoStreamName);
 
                                 using (StreamReader sr = new StreamReader(isoStream))
