@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.IO;
 using System.Resources;
 using System.Windows.Forms;
@@ -55,6 +56,10 @@ namespace FileDownloader
         {
             Logging.Logger = ConsoleLogger.Instance;
             Logging.Logger.LogLevel = LogLevel.Info;
+            // Mono stacks the panels' windows in reverse when it creates them; restacking puts the
+            // download panel on top, where the designer has it.
+            pnDownload.SendToBack();
+            pnDownload.BringToFront();
         }
 
         private void MainForm_FormClosing(object sender, FormClosingEventArgs e)
@@ -81,7 +86,7 @@ namespace FileDownloader
 
         private void ResourceManager_GetConfiguration(object sender, ConfigurationEventArgs e)
         {
-            e.Config.ServiceUri = "https://ws-cloud.vehicle-vendor.example/ResourceEditor/";
+            e.Config.ServiceUri = ConfigurationManager.AppSettings["ResourceServiceUri"] ?? "https://ws-cloud.vehicle-vendor.example/ResourceEditor/";
             e.Config.DownloadAtStartWhenCacheExists = false;
             e.Config.IsWorkingVersion = false;
             e.Config.ThreadDelayedStart = 1000;
@@ -605,7 +610,7 @@ namespace FileDownloader
         {
             var itpService = new InfotainmentService()
             {
-                Url = ItpServiceUrl,
+                Url = ConfigurationManager.AppSettings["ItpServiceUrl"] ?? ItpServiceUrl,
                 Timeout = 5000
             };
             return itpService;
