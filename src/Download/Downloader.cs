@@ -244,46 +244,51 @@ namespace FileDownloader.Download
         /// </summary>
         private void DownloadRange(ref int failures)
         {
-            var request = CreateRequest("GET");
-            if (DownloadedSize > 0)
-                request.AddRange(DownloadedSize);
-            _request = request;
-            if (IsStopping)
-                return;
-
-            using (var response = (HttpWebResponse)request.GetResponse())
-            using (var stream = response.GetResponseStream())
             using (var file = new FileStream(DownloadPath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite | FileShare.Delete))
             {
-                if (response.StatusCode != HttpStatusCode.PartialContent)
-                    DownloadedSize = 0;
-                if (response.ContentLength >= 0)
-                    TotalSize = DownloadedSize + response.ContentLength;
-                file.SetLength(DownloadedSize);
-                file.Seek(DownloadedSize, SeekOrigin.Begin);
-                if (!ChangeStatus(DownloadStatus.Downloading, DownloadStatus.Waiting, DownloadStatus.Reconnecting))
+                // Goes on from the bytes that are in the file, which may be fewer than the
+                // registry says.
+                DownloadedSize = Math.Min(DownloadedSize, file.Length);
+                var request = CreateRequest("GET");
+                if (DownloadedSize > 0)
+                    request.AddRange(DownloadedSize);
+                _request = request;
+                if (IsStopping)
                     return;
-                WriteRegistryData();
 
-                var buffer = new byte[BufferSize];
-                int read;
-                while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
+                using (var response = (HttpWebResponse)request.GetResponse())
+                using (var stream = response.GetResponseStream())
                 {
-                    file.Write(buffer, 0, read);
-                    DownloadedSize += read;
-                    ActualDownloadedSize += read;
-                    failures = 0;
-                    if (Status != DownloadStatus.Downloading)
+                    if (response.StatusCode != HttpStatusCode.PartialContent)
+                        DownloadedSize = 0;
+                    if (response.ContentLength >= 0)
+                        TotalSize = DownloadedSize + response.ContentLength;
+                    file.SetLength(DownloadedSize);
+                    file.Seek(DownloadedSize, SeekOrigin.Begin);
+                    if (!ChangeStatus(DownloadStatus.Downloading, DownloadStatus.Waiting, DownloadStatus.Reconnecting))
                         return;
-                    if (DateTime.Now - _lastRegistryWrite > TimeSpan.FromSeconds(1))
+                    WriteRegistryData();
+
+                    var buffer = new byte[BufferSize];
+                    int read;
+                    while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
                     {
-                        file.Flush();
-                        WriteRegistryData();
+                        file.Write(buffer, 0, read);
+                        DownloadedSize += read;
+                        ActualDownloadedSize += read;
+                        failures = 0;
+                        if (Status != DownloadStatus.Downloading)
+                            return;
+                        if (DateTime.Now - _lastRegistryWrite > TimeSpan.FromSeconds(1))
+                        {
+                            file.Flush();
+                            WriteRegistryData();
+                        }
+                        OnDownloadProgressChanged();
                     }
-                    OnDownloadProgressChanged();
+                    if (DownloadedSize < TotalSize)
+                        throw new IOException("The connection was closed before the whole file arrived.");
                 }
-                if (DownloadedSize < TotalSize)
-                    throw new IOException("The connection was closed before the whole file arrived.");
             }
         }
 
