@@ -130,6 +130,21 @@ namespace FileDownloader.Tests
         }
 
         [Fact]
+        public void ARestartedDownloadGoesOnFromTheBytesInThePartialFile()
+        {
+            // The registry says more than the partial file holds, as after a crash.
+            File.WriteAllBytes(FinalPath + ".tmp", data.Take(300000).ToArray());
+            server = new TestServer(context => TestServer.ServeFile(context, data, 0, -1));
+            downloader = new Downloader(server.Prefix + "package.zip") { DownloadPath = FinalPath + ".tmp", DownloadedSize = 400000 };
+            downloader.DownloadCompleted += (sender, e) => { completedArgs = e; completed.Set(); };
+            downloader.BeginDownload();
+            Assert.True(completed.WaitOne(30000));
+            Assert.Equal(data, File.ReadAllBytes(FinalPath + ".tmp"));
+            lock (server.Requests)
+                Assert.Equal("GET /package.zip bytes=300000-", server.Requests.Single());
+        }
+
+        [Fact]
         public void CheckUrlThrowsForAMissingFile()
         {
             Start(-1);
