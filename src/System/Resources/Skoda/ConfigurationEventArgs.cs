@@ -8,18 +8,15 @@ namespace System.Resources.Skoda
     /// </summary>
     public class ConfigurationEventArgs : EventArgs
     {
+        /// <summary>
+        /// config is the wrapper of the section named sectionName, as read so far.
+        /// </summary>
         public ConfigurationEventArgs(SkodaResourceManager resourceManager, ConfigurationWrapper config, string sectionName)
         {
-            ResourceManager = resourceManager;
             Config = config;
-            SectionName = sectionName;
         }
 
-        public SkodaResourceManager ResourceManager { get; private set; }
-
         public ConfigurationWrapper Config { get; private set; }
-
-        public string SectionName { get; private set; }
 
         public bool Handled { get; set; }
     }

@@ -10,11 +10,8 @@ namespace System.Resources.Skoda
     {
         public GetStringEventArgs(SkodaResourceManager resourceManager, string key)
         {
-            ResourceManager = resourceManager;
             Key = key;
         }
-
-        public SkodaResourceManager ResourceManager { get; private set; }
 
         public string Key { get; private set; }
 
