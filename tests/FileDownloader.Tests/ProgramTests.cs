@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Resources;
 using System.Resources.Skoda.Logging;
 using Xunit;
@@ -28,15 +29,15 @@ namespace FileDownloader.Tests
         }
 
         [Fact]
-        public void TheConsoleLoggerWritesFromTheLevelSetOn()
+        public void MainFormsLoadLogsToTheConsoleFromInfoOn()
         {
             var console = Console.Out;
             var output = new StringWriter();
             Console.SetOut(output);
             try
             {
-                Logging.Logger = ConsoleLogger.Instance;
-                Logging.Logger.LogLevel = LogLevel.Info;
+                using (var form = new MainForm())
+                    typeof(MainForm).GetMethod("MainForm_Load", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form, EventArgs.Empty });
                 Logger.Debug("hidden {0}", 1);
                 Logger.Info("shown {0}", 2);
                 Logger.Info("{ braces kept }");
