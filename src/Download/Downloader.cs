@@ -134,6 +134,7 @@ namespace FileDownloader.Download
         {
             Status = DownloadStatus.Waiting;
             _lastStartTime = DateTime.Now;
+            _wakeUp.Reset();
             new Thread(DownloadThread) { IsBackground = true, Name = "Downloader" }.Start();
         }
 
