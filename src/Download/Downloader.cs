@@ -316,12 +316,12 @@ namespace FileDownloader.Download
             else if (error != null)
             {
                 WriteRegistryData();
-                ChangeStatus(DownloadStatus.Canceled, _status);
+                Status = DownloadStatus.Canceled;
             }
             else
             {
                 WriteRegistryData();
-                ChangeStatus(DownloadStatus.Completed, _status);
+                Status = DownloadStatus.Completed;
             }
             if (DownloadCompleted != null)
                 DownloadCompleted(this, new DownloadCompletedEventArgs(error == null ? new FileInfo(DownloadPath) : null, DownloadedSize, TotalSize, TotalUsedTime, error));
