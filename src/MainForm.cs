@@ -498,9 +498,10 @@ namespace FileDownloader
         {
             long expectedSize;
             bool isSuccess = CheckUnpackFolderSize(new Uri(FileToDownload), UnpackPath, out expectedSize);
-            if (!isSuccess)
+            // A canceled unpack fails, whatever size the target has.
+            if (!isSuccess || e.Error != null)
             {
-                MessageBox.Show(string.Format(DownloaderResources.UnpackUnsuccessfullMessage, expectedSize), "", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show(e.Error != null ? e.Error.Message : string.Format(DownloaderResources.UnpackUnsuccessfullMessage, expectedSize), "", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 _unpacker.Cancel(false);
                 _unpacker.UnpackedSuccessfully = false;
                 btnUnpack.Visible = false;

@@ -260,7 +260,7 @@ namespace FileDownloader.Unpack
                 zipInputStream.Close();
             }
 
-            unpacker.TotalSize = totalFiles;
+            unpacker.TotalSize = totalSize;
             unpacker.CalculatedUnpackedSize = totalSize;
 
             return unpacker;
@@ -404,7 +404,8 @@ namespace FileDownloader.Unpack
             {
                 Status = UnpackStatus.Unpacking;
                 ZipEntry entry = zipInputStream.GetNextEntry();
-                while (entry != null)
+                // A cancel (Canceling) stops the unpack before the next entry.
+                while (entry != null && Status != UnpackStatus.Canceling)
                 {
                     UnpackedSize = UnpackedSize + entry.Size;
 
@@ -412,6 +413,12 @@ namespace FileDownloader.Unpack
                     if (!string.IsNullOrEmpty(fileName))
                     {
                         string fileNameAndPath = UnpackPath + fileName;
+                        // An entry whose name leads out of the unpack folder ("../") is skipped.
+                        if (!Path.GetFullPath(fileNameAndPath).StartsWith(Path.GetFullPath(UnpackPath), StringComparison.Ordinal))
+                        {
+                            entry = zipInputStream.GetNextEntry();
+                            continue;
+                        }
 
                         string directoryName = Path.GetDirectoryName(fileNameAndPath);
                         if ((directoryName != null) && (Directory.Exists(directoryName) == false))
@@ -468,7 +475,7 @@ namespace FileDownloader.Unpack
 
         private void ClearTargetThread(object obj)
         {
-            if (Directory.GetFiles(UnpackPath).Length != 0 || Directory.GetDirectories(UnpackPath).Length != 0)
+            if (Directory.Exists(UnpackPath) && (Directory.GetFiles(UnpackPath).Length != 0 || Directory.GetDirectories(UnpackPath).Length != 0))
             {
                 try
                 {

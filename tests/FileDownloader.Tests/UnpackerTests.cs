@@ -42,7 +42,7 @@ namespace FileDownloader.Tests
         public void CheckZipFileCountsTheFilesAndTheirSizeAndFlagsADamagedZip()
         {
             var unpacker = Unpacker.CheckZipFile(new Unpacker(ZipPath, null));
-            Assert.Equal(2, unpacker.TotalSize);
+            Assert.Equal(part.Length + readme.Length, unpacker.TotalSize);
             Assert.Equal(part.Length + readme.Length, unpacker.CalculatedUnpackedSize);
             Assert.True(string.IsNullOrEmpty(unpacker.ErrorMessage));
 
@@ -69,6 +69,32 @@ namespace FileDownloader.Tests
             Assert.True(completed);
             Assert.Equal(2, progress);
             Assert.Equal(part, File.ReadAllBytes(Path.Combine(Target, "maps", "part.bin")));
+            Assert.Equal(readme, File.ReadAllBytes(Path.Combine(Target, "readme.txt")));
+        }
+
+        [Fact]
+        public void UnpackStopsAtACancelAndWritesNothingOutsideTheTarget()
+        {
+            IUnpacker unpacker = new Unpacker(ZipPath, Target);
+            Exception error = null;
+            unpacker.UnpackProgressChanged += (sender, e) => unpacker.Cancel(true);
+            unpacker.UnpackCompleted += (sender, e) => error = e.Error;
+            unpacker.Unpack();
+
+            Assert.Equal(UnpackStatus.Canceled, unpacker.Status);
+            Assert.NotNull(error);
+            Assert.True(File.Exists(Path.Combine(Target, "maps", "part.bin")));
+            Assert.False(File.Exists(Path.Combine(Target, "readme.txt")));
+
+            using (var zip = new ZipOutputStream(File.Create(ZipPath)))
+            {
+                zip.PutNextEntry(new ZipEntry("../outside.txt"));
+                zip.Write(readme, 0, readme.Length);
+                zip.PutNextEntry(new ZipEntry("readme.txt"));
+                zip.Write(readme, 0, readme.Length);
+            }
+            new Unpacker(ZipPath, Target).Unpack();
+            Assert.False(File.Exists(Path.Combine(folder, "outside.txt")));
             Assert.Equal(readme, File.ReadAllBytes(Path.Combine(Target, "readme.txt")));
         }
 
