@@ -1,6 +1,9 @@
 using System;
+using System.Diagnostics;
 using System.Globalization;
+using System.IO;
 using System.IO.IsolatedStorage;
+using System.Linq;
 using System.Reflection;
 using System.Resources;
 using System.Resources.Skoda;
@@ -21,6 +24,9 @@ namespace FileDownloader.Tests
         private readonly CultureInfo german = new CultureInfo("de-DE");
         private int notModified;
         private TestServer server;
+        private string cultures = "{\"Cultures\":[{\"CultureName\":\"default\",\"CultureCode\":\"\",\"RegionCode\":\"\"},{\"CultureName\":\"de-DE\",\"CultureCode\":\"de\",\"RegionCode\":\"DE\"}]}";
+        // Runs first for each request, with its path.
+        private Action<string> beforeAnswer = path => { };
 
         private class Settings : ISkodaResuorceManagerSettings
         {
@@ -29,7 +35,7 @@ namespace FileDownloader.Tests
             public string ConfigurationSectionName { get { return "ResManSection"; } }
         }
 
-        private SkodaResourceManager Create(int threadPeriod = 0)
+        private SkodaResourceManager Create(int threadPeriod = 0, bool registerCultures = false)
         {
             var manager = new SkodaResourceManager("FileDownloader.Properties.DownloaderResources", typeof(DownloaderResources).Assembly, settings);
             manager.GetConfiguration += (sender, e) =>
@@ -37,6 +43,7 @@ namespace FileDownloader.Tests
                 e.Config.ServiceUri = server == null ? null : server.Prefix + "ResourceEditor/";
                 e.Config.ThreadDelayedStart = 10;
                 e.Config.ThreadPeriod = threadPeriod;
+                e.Config.RegisterCultures = registerCultures;
             };
             manager.Init();
             return manager;
@@ -47,8 +54,9 @@ namespace FileDownloader.Tests
             server = new TestServer(context =>
             {
                 var path = context.Request.Url.AbsolutePath;
+                beforeAnswer(path);
                 if (path.EndsWith("/api/culture/"))
-                    TestServer.Send(context, 200, "application/json", "{\"Cultures\":[{\"CultureName\":\"default\",\"CultureCode\":\"\",\"RegionCode\":\"\"},{\"CultureName\":\"de-DE\",\"CultureCode\":\"de\",\"RegionCode\":\"DE\"}]}");
+                    TestServer.Send(context, 200, "application/json", cultures);
                 else if (context.Request.Headers["If-Modified-Since"] == Modified)
                 {
                     Interlocked.Increment(ref notModified);
@@ -59,7 +67,7 @@ namespace FileDownloader.Tests
                     context.Response.Headers["Last-Modified"] = Modified;
                     TestServer.Send(context, 200, "application/json", "{\"BtnDownloadText\":\"Download (default)\"}");
                 }
-                else if (path.ToLower().EndsWith("/de-de/downloaderresources"))
+                else if (path.ToLower().EndsWith("/de-de/downloaderresources") || path.EndsWith("/en-xx/DownloaderResources"))
                 {
                     context.Response.Headers["Last-Modified"] = Modified;
                     TestServer.Send(context, 200, "application/json", "{\"BtnDownloadText\":\"Herunterladen\"}");
@@ -99,6 +107,64 @@ namespace FileDownloader.Tests
             server = null;
             var restored = Create();
             Assert.Equal("Herunterladen", restored.GetString("BtnDownloadText", german));
+        }
+
+        [Fact]
+        public void ACultureRegisteredDuringARefreshDoesNotStopIt()
+        {
+            var arrived = new ManualResetEvent(false);
+            var release = new ManualResetEvent(false);
+            beforeAnswer = path => { if (path.EndsWith("/default/DownloaderResources")) { arrived.Set(); release.WaitOne(5000); } };
+            StartService();
+            using (var manager = Create(60000))
+            {
+                Assert.True(arrived.WaitOne(5000));
+                manager.RegisterCulture("fr-FR");
+                release.Set();
+                for (int i = 0; i < 200 && manager.GetString("BtnDownloadText", german) != "Herunterladen"; i++)
+                    Thread.Sleep(50);
+                Assert.Equal("Herunterladen", manager.GetString("BtnDownloadText", german));
+            }
+        }
+
+        [Fact]
+        public void AMalformedCultureListDoesNotEndTheProgram()
+        {
+            cultures = "[]";
+            StartService();
+            // The program itself, not the test host's shadow copy of it.
+            var exe = new Uri(typeof(MainForm).Assembly.CodeBase).LocalPath;
+            var localConfig = Path.Combine(Path.GetDirectoryName(exe), "local.config");
+            File.WriteAllText(localConfig, "<appSettings><add key=\"ResourceServiceUri\" value=\"" + server.Prefix + "ResourceEditor/\" /></appSettings>");
+            try
+            {
+                using (var program = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\"") { UseShellExecute = false, RedirectStandardOutput = true }))
+                {
+                    program.BeginOutputReadLine();
+                    // The first refresh starts a second after the start.
+                    for (int i = 0; i < 300 && !server.Requests.Any(request => request.EndsWith("/api/culture/")); i++)
+                        Thread.Sleep(50);
+                    Thread.Sleep(1000);
+                    bool ended = program.HasExited;
+                    if (!ended)
+                        program.Kill();
+                    Assert.False(ended);
+                }
+            }
+            finally
+            {
+                File.Delete(localConfig);
+            }
+        }
+
+        [Fact]
+        public void ACultureTheOsLacksIsStillDownloaded()
+        {
+            cultures = "{\"Cultures\":[{\"CultureName\":\"en-XX\",\"CultureCode\":\"en\",\"RegionCode\":\"\"}]}";
+            StartService();
+            var manager = Create(0, true);
+            manager.DownloadTranslations();
+            Assert.Contains("GET /ResourceEditor/get/json/" + settings.AppGuid + "/en-xx/DownloaderResources", server.Requests);
         }
 
         [Fact]

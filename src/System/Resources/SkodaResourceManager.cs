@@ -431,24 +431,21 @@ namespace System.Resources
                         Logger.Debug(LG + "Culture {0} exists.", finalCultureCode);
                     }
                 }
-                catch (ArgumentException ex)
+                catch (ArgumentException ex) when (!(ex is CultureNotFoundException))
                 {
-                    // creation failed... that means the culture is not installed in OS
-
-                    // call final register culture
+                    // creation failed for another reason than a culture the OS lacks (no name):
+                    // the method ends before the culture is added to the refresh list.
                     Logger.ErrorException(LG + string.Format("Culture {0} does not exists", finalCultureCode), ex);
-                    // An ArgumentException ends the method before the culture is added to the
-                    // refresh list, so an unknown culture is not downloaded through this path.
                     return;
                 }
-                catch (MissingManifestResourceException ex2)
+                catch (CultureNotFoundException ex2)
                 {
                     // OS has no culture defined...
                     Logger.WarnException(LG + string.Format("Culture {0} does not exists", finalCultureCode), ex2);
                     Logger.Debug(LG + "Registering culture.");
 
-                    // Only a MissingManifestResourceException leads here; the new culture is built
-                    // from the language code plus the optional region.
+                    // A culture the OS lacks leads here; the new culture is built from the
+                    // language code plus the optional region.
                     var newCultureBuilder = new CultureAndRegionInfoBuilder(
                         finalCultureCode, CultureAndRegionModifiers.None);
 
@@ -869,7 +866,7 @@ namespace System.Resources
                     Logger.FatalException(LG + "Unexpected Exception:", e);
                     Logger.Fatal(LG + "rethrow");
                     // Only exceptions that are neither web nor JSON errors reach the caller; on
-                    // the background timer they go to ThreadExecute, which re-arms the timer in
+                    // the background timer ThreadExecute logs them and re-arms the timer in
                     // finally.
                     throw;
                 }
@@ -889,10 +886,12 @@ namespace System.Resources
                     Logger.Info(LG + "Downloading available cultures to register and download.");
                     DownloadAndRegisterAvailableCultures();
                 }
-                // Iterates registeredCultures while DownloadTranslation is called with
-                // registerCulture false. Any other RegisterCulture call that runs during this loop
-                // would change the list and make the enumerator throw.
-                foreach (string cultureName in registeredCultures)
+                // Iterates a copy of registeredCultures taken under the lock, so a culture that
+                // another thread registers during this loop waits for the next refresh.
+                string[] cultures;
+                lock (this.TheLock)
+                    cultures = registeredCultures.ToArray();
+                foreach (string cultureName in cultures)
                 {
                     DownloadTranslation(cultureName, false, false);
                     // Persists after each culture, so translations already downloaded stay cached
@@ -1335,12 +1334,24 @@ namespace System.Resources
                     this.downloaderTimer.Change(Timeout.Infinite, Timeout.Infinite);                                       
                     this.DownloadTranslations();                   
                 }                
+                catch (Exception e)
+                {
+                    // Nothing above the timer would catch it: the process would end.
+                    Logger.ErrorException(LG + "Thread work failed", e);
+                }
                 finally
                 {
                     Logger.Info(LG + "Thread finished, goes to sleep.");
                     // Re-arms the timer even when DownloadTranslations throws, so one failed run
                     // does not end the background refresh.
-                    this.downloaderTimer.Change(this.config.ThreadPeriod, Timeout.Infinite);                                                
+                    try
+                    {
+                        this.downloaderTimer?.Change(this.config.ThreadPeriod, Timeout.Infinite);
+                    }
+                    catch (ObjectDisposedException)
+                    {
+                        // Dispose ran during this run: there is no timer left to re-arm.
+                    }
                 }
             }
         }
