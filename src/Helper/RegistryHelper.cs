@@ -6,7 +6,7 @@ namespace FileDownloader.Helper
 {
     /// <summary>
     /// Reads and writes string values under SubKey of BaseRegistryKey. Each call opens SubKey
-    /// again, and no opened handle is disposed.
+    /// again and disposes it before it returns.
     /// </summary>
     public class RegistryHelper
     {
@@ -47,8 +47,7 @@ namespace FileDownloader.Helper
             RegistryKey rk = BaseRegistryKey;
             // OpenSubKey is called on rk before rk is checked for null, so a null BaseRegistryKey
             // throws here instead of returning null.
-            RegistryKey sk1 = rk.OpenSubKey(SubKey);
-
+            using (RegistryKey sk1 = rk.OpenSubKey(SubKey))
             if (sk1 == null || rk == null || string.IsNullOrEmpty(keyName))
                 return null;
             else
@@ -60,7 +59,7 @@ namespace FileDownloader.Helper
             RegistryKey rk = BaseRegistryKey;
             // CreateSubKey opens the key, or creates it if it is missing, so a Write into a new
             // subkey succeeds.
-            RegistryKey sk1 = rk.CreateSubKey(SubKey);
+            using (RegistryKey sk1 = rk.CreateSubKey(SubKey))
             if (sk1 != null) sk1.SetValue(keyName, value);
             return true;
         }
@@ -68,7 +67,7 @@ namespace FileDownloader.Helper
         public bool DeleteKeyValue(string keyName)
         {
             RegistryKey rk = BaseRegistryKey;
-            RegistryKey sk1 = rk.CreateSubKey(SubKey);
+            using (RegistryKey sk1 = rk.CreateSubKey(SubKey))
             if (sk1 == null)
                 return true;
             else
@@ -86,7 +85,7 @@ namespace FileDownloader.Helper
         public bool DeleteKey(string keyName)
         {
             RegistryKey rk = BaseRegistryKey;
-            RegistryKey sk1 = rk.OpenSubKey(SubKey);
+            using (RegistryKey sk1 = rk.OpenSubKey(SubKey))
             if (sk1 != null) rk.DeleteSubKeyTree(SubKey);
             return true;
         }

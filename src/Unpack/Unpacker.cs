@@ -17,7 +17,7 @@ namespace FileDownloader.Unpack
         private UnpackStatus _status;
         private TimeSpan _usedTime;
 
-        private readonly DateTime _lastStartTime;
+        private DateTime _lastStartTime;
 
 
         // Path of the archive to be unpacked.
@@ -335,10 +335,14 @@ namespace FileDownloader.Unpack
                     startInfo.CreateNoWindow = true;
                     startInfo.RedirectStandardOutput = true;
                     startInfo.RedirectStandardInput = true;
-                    System.Diagnostics.Process process = System.Diagnostics.Process.Start(startInfo);
-                    System.IO.StreamWriter sw = process.StandardInput;
-                    sw.Write("\r\n");
-                    process.WaitForExit();
+                    using (System.Diagnostics.Process process = System.Diagnostics.Process.Start(startInfo))
+                    {
+                        System.IO.StreamWriter sw = process.StandardInput;
+                        sw.Write("\r\n");
+                        // The output is read to its end, so a full pipe cannot hold FORMAT up.
+                        process.StandardOutput.ReadToEnd();
+                        process.WaitForExit();
+                    }
                     break;
                 }
             }
@@ -402,6 +406,7 @@ namespace FileDownloader.Unpack
             UnpackedSize = 0;
             using (var zipInputStream = new ZipInputStream(new FileStream(FilePath, FileMode.Open, FileAccess.Read)))
             {
+                _lastStartTime = DateTime.Now;
                 Status = UnpackStatus.Unpacking;
                 ZipEntry entry = zipInputStream.GetNextEntry();
                 // A cancel (Canceling) stops the unpack before the next entry.
@@ -462,6 +467,7 @@ namespace FileDownloader.Unpack
                     entry = zipInputStream.GetNextEntry();
                 }
 
+                _usedTime = _usedTime.Add(DateTime.Now - _lastStartTime);
                 if (Status == UnpackStatus.Pausing)
                     Status = UnpackStatus.Paused;
                 else if (Status == UnpackStatus.Canceling)

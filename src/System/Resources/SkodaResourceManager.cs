@@ -522,7 +522,7 @@ namespace System.Resources
                         serializer.Converters.Add(new JavaScriptDateTimeConverter());
                         // Null values are skipped so the JSON file holds only set members.
                         serializer.NullValueHandling = NullValueHandling.Ignore;
-                        var machineStore = GetIsoStorage();
+                        using (var machineStore = GetIsoStorage())
                         // create file in memory
                         using (var isoStream = new IsolatedStorageFileStream(fileName, FileMode.Create, FileAccess.Write, machineStore))
                         {
@@ -577,6 +577,7 @@ namespace System.Resources
                         {
                             Logger.Debug(LG + "Locked");
                             // open file in memory
+                            using (machineStore)
                             using (var isoStream = new IsolatedStorageFileStream(
                                 this.fileName, FileMode.Open, FileAccess.Read, machineStore))
                             {
@@ -846,7 +847,7 @@ namespace System.Resources
                 {
                     if (webEx.Response != null)
                     {
-                        var response = (HttpWebResponse)webEx.Response;
+                        using (var response = (HttpWebResponse)webEx.Response)
                         if (response.StatusCode == HttpStatusCode.NotModified)
                         {
                             Logger.Info(LG + "unchanged.");
@@ -938,20 +939,21 @@ namespace System.Resources
                     this.config.ServiceUri);
 
                 var uri = new Uri(useUri);
-                // create http request for retrieving data               
-                HttpWebRequest req = CreateHttpRequest(uri);
                 // Creates the culture entry if it is missing, seeded from resx when possible, so
                 // cr is never null here.
                 var cr = GetCultureResources(cultureCode, true);
                 // The culture's LastDate becomes If-Modified-Since, so an unchanged culture is
                 // answered with 304 NotModified. A culture seeded from resx carries a date 50
                 // years back, so its first download always asks for full data.
-                req.IfModifiedSince = cr.LastDate;
                 // Makes up to three attempts. A 304, a 500 or a successful body returns at once;
                 // other HTTP statuses, missing responses and JSON errors wait one second and
                 // retry; any other exception is rethrown after logging.
                 for (int i = 0; i < 3; i++)
                 {
+                    // create http request for retrieving data; a request is sent only once, so
+                    // each attempt makes its own
+                    HttpWebRequest req = CreateHttpRequest(uri);
+                    req.IfModifiedSince = cr.LastDate;
                     try
                     {
                         using (var resp = (HttpWebResponse)req.GetResponse())
@@ -981,7 +983,7 @@ namespace System.Resources
                     {
                         if (webEx.Response != null)
                         { // if response was retrieved from server
-                            var response = (HttpWebResponse)webEx.Response;
+                            using (var response = (HttpWebResponse)webEx.Response)
                             if (response.StatusCode == HttpStatusCode.NotModified)
                             {
                                 Logger.Info(LG + "unchanged.");
