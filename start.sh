@@ -4,6 +4,7 @@
 # when the program ends. Options go to the size service (--wrong-size).
 set -euo pipefail
 cd "$(dirname "$0")"
+here=$PWD
 dir=${STUBS_DIR:-/tmp/filedownloader-stubs}
 export STUBS_DIR=$dir
 
@@ -35,7 +36,7 @@ python3 stubs/size_service.py --root "$dir/www" "$@" > "$dir/logs/size.log" 2>&1
 sizes=$!
 python3 stubs/translation_service.py > "$dir/logs/translations.log" 2>&1 &
 translations=$!
-trap 'kill $sizes $translations 2>/dev/null; stubs/file-server.sh stop 2>/dev/null || true' EXIT
+trap 'kill $sizes $translations 2>/dev/null; "$here/stubs/file-server.sh" stop 2>/dev/null || true' EXIT
 
 export http_proxy=http://127.0.0.1:8301 MONO_IOMAP=all
 cd "$bin"
