@@ -306,7 +306,7 @@ namespace FileDownloader
                 pbDownload.Value = 0;
             }
         }
-        private void InitDownloader()
+        private bool InitDownloader()
         {
             _downloader = new Downloader(FileToDownload);
             _downloader.DownloadCompleted += DownloadCompleted;
@@ -326,17 +326,24 @@ namespace FileDownloader
 
                 _downloader.ActualDownloadedSize = 0;
                 _downloader.DownloadStartTime = DateTime.Now;
+                return true;
             }
             catch (Exception exception)
             {
                 DownloadCompleted(this, new DownloadCompletedEventArgs(null, _downloader.DownloadedSize, _downloader.TotalSize, _downloader.TotalUsedTime, exception));
+                return false;
             }
         }
         private void StartDownload()
         {
             try
             {
-                InitDownloader();
+                // CheckUrl failed: the error is shown, and no file is touched.
+                if (!InitDownloader())
+                {
+                    btnDownloadLocation.Enabled = true;
+                    return;
+                }
                 string tempDownloadPath = DownloadPath + ".tmp";
 
                 DialogResult result;
