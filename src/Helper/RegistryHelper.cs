@@ -6,7 +6,7 @@ namespace FileDownloader.Helper
 {
     /// <summary>
     /// Reads and writes string values under SubKey of BaseRegistryKey. Each call opens SubKey
-    /// again and disposes it before it returns.
+    /// again, and no opened handle is disposed.
     /// </summary>
     public class RegistryHelper
     {
@@ -47,7 +47,8 @@ namespace FileDownloader.Helper
             RegistryKey rk = BaseRegistryKey;
             // OpenSubKey is called on rk before rk is checked for null, so a null BaseRegistryKey
             // throws here instead of returning null.
-            using (RegistryKey sk1 = rk.OpenSubKey(SubKey))
+            RegistryKey sk1 = rk.OpenSubKey(SubKey);
+
             if (sk1 == null || rk == null || string.IsNullOrEmpty(keyName))
                 return null;
             else
@@ -59,7 +60,7 @@ namespace FileDownloader.Helper
             RegistryKey rk = BaseRegistryKey;
             // CreateSubKey opens the key, or creates it if it is missing, so a Write into a new
             // subkey succeeds.
-            using (RegistryKey sk1 = rk.CreateSubKey(SubKey))
+            RegistryKey sk1 = rk.CreateSubKey(SubKey);
             if (sk1 != null) sk1.SetValue(keyName, value);
             return true;
         }
@@ -67,7 +68,7 @@ namespace FileDownloader.Helper
         public bool DeleteKeyValue(string keyName)
         {
             RegistryKey rk = BaseRegistryKey;
-            using (RegistryKey sk1 = rk.CreateSubKey(SubKey))
+            RegistryKey sk1 = rk.CreateSubKey(SubKey);
             if (sk1 == null)
                 return true;
             else
@@ -85,7 +86,7 @@ namespace FileDownloader.Helper
         public bool DeleteKey(string keyName)
         {
             RegistryKey rk = BaseRegistryKey;
-            using (RegistryKey sk1 = rk.OpenSubKey(SubKey))
+            RegistryKey sk1 = rk.OpenSubKey(SubKey);
             if (sk1 != null) rk.DeleteSubKeyTree(SubKey);
             return true;
         }
