@@ -39,7 +39,7 @@ namespace FileDownloader.Tests
         }
 
         [Fact]
-        public void CheckZipFileCountsTheFilesAndTheirSizeAndFlagsADamagedZip()
+        public void CheckZipFileSumsTheFilesSizesAndFlagsADamagedZip()
         {
             var unpacker = Unpacker.CheckZipFile(new Unpacker(ZipPath, null));
             Assert.Equal(part.Length + readme.Length, unpacker.TotalSize);

@@ -433,8 +433,8 @@ namespace System.Resources
                 }
                 catch (ArgumentException ex) when (!(ex is CultureNotFoundException))
                 {
-                    // creation failed for another reason than a culture the OS lacks (no name):
-                    // the method ends before the culture is added to the refresh list.
+                    // creation failed, but not for a culture the OS lacks (no name, say): the
+                    // method ends before the culture is added to the refresh list.
                     Logger.ErrorException(LG + string.Format("Culture {0} does not exists", finalCultureCode), ex);
                     return;
                 }
