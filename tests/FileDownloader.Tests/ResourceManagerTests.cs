@@ -67,7 +67,7 @@ namespace FileDownloader.Tests
                     context.Response.Headers["Last-Modified"] = Modified;
                     TestServer.Send(context, 200, "application/json", "{\"BtnDownloadText\":\"Download (default)\"}");
                 }
-                else if (path.ToLower().EndsWith("/de-de/downloaderresources") || path.EndsWith("/en-xx/DownloaderResources"))
+                else if (path.ToLower().EndsWith("/de-de/downloaderresources"))
                 {
                     context.Response.Headers["Last-Modified"] = Modified;
                     TestServer.Send(context, 200, "application/json", "{\"BtnDownloadText\":\"Herunterladen\"}");
